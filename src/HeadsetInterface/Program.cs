@@ -11,6 +11,8 @@ using Interop.Plantronics;
 using Plantronics.UC.SpokesWrapper;
 using Timer = System.Timers.Timer;
 
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace HeadsetInterface
 {
     static class Program
@@ -212,6 +214,47 @@ namespace HeadsetInterface
         /// </summary>
         private Timer trial_timer = null;
         private Timer trial_baloon_timer = null;
+
+        /// <summary>
+        /// Sets the tray icon, the Spokes session and device, the softphone hooks and the timers going
+        /// </summary>
+        public HeadsetInterfaceApplicationContext()
+        {
+            activeCRNs = new List<int>();
+
+            trayIcon = new NotifyIcon()
+            {
+                Icon = System.Drawing.SystemIcons.Application,
+                Text = "Headset Interface",
+                ContextMenu = new ContextMenu(new MenuItem[] { new MenuItem("Exit", Exit) }),
+                Visible = true
+            };
+
+            // Plantronics Spokes session, its call events and the active device
+            _sessionManager = new COMSessionManager();
+            _session = _sessionManager.Register(SPOKES_SESSIONNAME);
+            _sessionManagerEvents = (ICOMSessionManagerEvents_Event)_sessionManager;
+            _sessionManagerEvents.onDeviceStateChanged += _sessionManagerEvents_onDeviceStateChanged;
+            ((ICOMCallEvent_Event)_session).onCallStateChanged += _session_onCallStateChanged;
+            _callCommand = _session.GetCallCommand();
+            AttachDevice();
+
+            // Softphone call events; its UI remote control is looked for every 5 seconds
+            frcomm.newCall += prac_newCall;
+            frcomm.callChanged += prac_callChanged;
+            frcomm.callRemoved += prac_callRemoved;
+            frcomm_init_timer = new Timer(5000);
+            frcomm_init_timer.Elapsed += OnFrcommInitTimedEvent;
+            frcomm_init_timer.Start();
+
+            // Trial: the app exits once after 30 minutes, with a notice every 5 minutes
+            trial_timer = new Timer(30 * 60 * 1000) { AutoReset = false };
+            trial_timer.Elapsed += OnTrialTimerElapsed;
+            trial_timer.Start();
+            trial_baloon_timer = new Timer(5 * 60 * 1000);
+            trial_baloon_timer.Elapsed += OnTrialNotificationTimer;
+            trial_baloon_timer.Start();
+        }
 
         /// <summary>
         /// Connect to the SoftPhone UI hooks

@@ -1,0 +1,6 @@
+namespace Plantronics.UC.SpokesWrapper
+{
+    public class Spokes
+    {
+    }
+}
