@@ -176,11 +176,11 @@ namespace HeadsetInterface.Tests
         {
             WithSoftphone(() =>
             {
-            Assert.DoesNotContain("headset", Send("softphone new 1 offered 0611223344 Alice"));
-            Assert.DoesNotContain("headset", Send("softphone new 2 dialed 0622 Bob"));
-            Assert.DoesNotContain("headset", Send("softphone connected 1"));
-            Assert.DoesNotContain("headset", Send("softphone held 1"));
-            Assert.DoesNotContain("headset", Send("softphone removed 1"));
+                Assert.DoesNotContain("headset", Send("softphone new 1 offered 0611223344 Alice"));
+                Assert.DoesNotContain("headset", Send("softphone new 2 dialed 0622 Bob"));
+                Assert.DoesNotContain("headset", Send("softphone connected 1"));
+                Assert.DoesNotContain("headset", Send("softphone held 1"));
+                Assert.DoesNotContain("headset", Send("softphone removed 1"));
             });
         }
 
@@ -199,14 +199,14 @@ namespace HeadsetInterface.Tests
         {
             WithSoftphone(() =>
             {
-            Send("headset plug 4321 Test Headset");
-            Assert.Contains("headset IncomingCall 7 0611223344 Alice RingTone_Unknown AudioRoute_ToHeadset",
-                            Send("softphone new 7 offered 0611223344 Alice"));
-            Assert.Contains("headset OutgoingCall 8 0622 Bob AudioRoute_ToHeadset", Send("softphone new 8 dialed 0622 Bob"));
-            Assert.Contains("headset AnsweredCall 7", Send("softphone connected 7"));
-            Assert.Contains("headset HoldCall 7", Send("softphone held 7"));
-            Assert.Contains("headset ResumeCall 7", Send("softphone connected 7"));
-            Assert.Contains("headset TerminateCall 7", Send("softphone removed 7"));
+                Send("headset plug 4321 Test Headset");
+                Assert.Contains("headset IncomingCall 7 0611223344 Alice RingTone_Unknown AudioRoute_ToHeadset",
+                                Send("softphone new 7 offered 0611223344 Alice"));
+                Assert.Contains("headset OutgoingCall 8 0622 Bob AudioRoute_ToHeadset", Send("softphone new 8 dialed 0622 Bob"));
+                Assert.Contains("headset AnsweredCall 7", Send("softphone connected 7"));
+                Assert.Contains("headset HoldCall 7", Send("softphone held 7"));
+                Assert.Contains("headset ResumeCall 7", Send("softphone connected 7"));
+                Assert.Contains("headset TerminateCall 7", Send("softphone removed 7"));
             });
         }
 
@@ -215,14 +215,14 @@ namespace HeadsetInterface.Tests
         {
             WithSoftphone(() =>
             {
-            Send("headset plug 4321 Test Headset");
-            Assert.Contains("softphone AnswerCall 9", Send("headset AcceptCall 9"));
-            Send("softphone connected 9");
-            Assert.Contains("softphone HoldCall 9", Send("headset HoldCall 9"));
-            Assert.Contains("softphone RetrieveCall 9", Send("headset Resumecall 9"));
-            Assert.Contains("softphone DropCall 9", Send("headset CallEnded 9"));
-            Assert.DoesNotContain("softphone", Send("headset TerminateCall 9"));
-            Assert.DoesNotContain("softphone", Send("headset CallEnded 9 Other Source"));
+                Send("headset plug 4321 Test Headset");
+                Assert.Contains("softphone AnswerCall 9", Send("headset AcceptCall 9"));
+                Send("softphone connected 9");
+                Assert.Contains("softphone HoldCall 9", Send("headset HoldCall 9"));
+                Assert.Contains("softphone RetrieveCall 9", Send("headset Resumecall 9"));
+                Assert.Contains("softphone DropCall 9", Send("headset CallEnded 9"));
+                Assert.DoesNotContain("softphone", Send("headset TerminateCall 9"));
+                Assert.DoesNotContain("softphone", Send("headset CallEnded 9 Other Source"));
             });
         }
 
@@ -231,14 +231,14 @@ namespace HeadsetInterface.Tests
         {
             WithSoftphone(() =>
             {
-            Send("headset plug 4321 Test Headset");
-            Assert.DoesNotContain("softphone", Send("headset HoldCall 10"));
-            Assert.DoesNotContain("softphone", Send("headset Resumecall 10"));
+                Send("headset plug 4321 Test Headset");
+                Assert.DoesNotContain("softphone", Send("headset HoldCall 10"));
+                Assert.DoesNotContain("softphone", Send("headset Resumecall 10"));
 
-            Send("softphone new 10 offered 0611223344 Alice");
-            Send("softphone connected 10");
-            Assert.DoesNotContain("headset IncomingCall", Send("softphone new 10 offered 0611223344 Alice"));
-            Assert.DoesNotContain("softphone AnswerCall", Send("headset AcceptCall 10"));
+                Send("softphone new 10 offered 0611223344 Alice");
+                Send("softphone connected 10");
+                Assert.DoesNotContain("headset IncomingCall", Send("softphone new 10 offered 0611223344 Alice"));
+                Assert.DoesNotContain("softphone AnswerCall", Send("headset AcceptCall 10"));
             });
         }
 
