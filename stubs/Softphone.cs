@@ -1,6 +1,7 @@
 // Stand-in for the softphone's remote-control COM server (CC51PracLib), which can't be had here:
 // it raises its three events from input lines beginning "softphone" (see StandInInput), once Open
-// has been called, and prints each call the program makes on it.
+// has been called, and prints each call the program makes on it. After "softphone starting", the
+// next Open fails, as it does while the softphone is still starting up.
 using System;
 using System.Linq;
 using Stubs;
@@ -16,6 +17,7 @@ namespace CC51PracLib
     public class CC54PRAC
     {
         private string application;
+        private bool starting;
 
         public event ICC54PRACEvents_newCallEventHandler newCall;
         public event ICC54PRACEvents_callChangedEventHandler callChanged;
@@ -29,15 +31,22 @@ namespace CC51PracLib
         public ICC54UIApplication Open(string name)
         {
             StandInInput.Print("softphone", "Open", name);
+            if (starting)
+            {
+                starting = false;
+                throw new InvalidOperationException("the softphone is still starting up");
+            }
             application = name;
             return new UIApplication();
         }
 
         /// <summary>
-        /// Reads "new CRN offered|dialed NUMBER NAME...", "removed CRN" or "STATE CRN".
+        /// Reads "starting", "new CRN offered|dialed NUMBER NAME...", "removed CRN" or "STATE CRN".
         /// </summary>
         private Action Take(string[] words)
         {
+            if (words[1] == "starting")
+                return () => starting = true;
             if (application == null)
             {
                 Console.WriteLine("softphone: not connected");

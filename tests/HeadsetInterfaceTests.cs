@@ -156,7 +156,11 @@ namespace HeadsetInterface.Tests
             Send("headset HoldCall 0");
             Assert.True(Logged(notRunning) > warnings);
 
+            // The first Open fails while the softphone starts up; it is tried again on the next event
+            Send("softphone starting");
             var first = StartSoftphone();
+            Assert.Equal(1, program.Log.GetEvents().Count(e => e.RenderedMessage.StartsWith("Error initializing Softphone UI interface")));
+            Send("headset HoldCall 0");
             Assert.Equal(1, Logged("Softphone interface initialized"));
             Send("headset HoldCall 0");
             Assert.Equal(1, Logged("Softphone interface initialized"));

@@ -273,13 +273,13 @@ namespace HeadsetInterface
                 // calls made on every headset event stay cheap.
                 if (q.First().Id != last_frcomm_pid)
                 {
-                    // The PID is stored before Open, so a failed Open is not retried against the
-                    // same process; only a new softphone PID triggers another attempt.
-                    last_frcomm_pid = q.First().Id;
+                    // The PID is stored only once Open succeeds, so a failed Open is retried on
+                    // the next call against the same process.
                     try
                     {
                         log.Info("Init softphone UI remote control...");
                         frcomm_ui = frcomm.Open("Communicator");
+                        last_frcomm_pid = q.First().Id;
                         log.Info("Softphone interface initialized");
                     }
                     catch (Exception e)
