@@ -159,7 +159,7 @@ namespace HeadsetInterface.Tests
             // The first Open fails while the softphone starts up; it is tried again on the next event
             Send("softphone starting");
             var first = StartSoftphone();
-            Assert.Equal(1, program.Log.GetEvents().Count(e => e.RenderedMessage.StartsWith("Error initializing Softphone UI interface")));
+            Assert.Equal(1, Logged("Error initializing Softphone UI interface: the softphone is still starting up. Keep on retrying..."));
             Send("headset HoldCall 0");
             Assert.Equal(1, Logged("Softphone interface initialized"));
             Send("headset HoldCall 0");
