@@ -70,7 +70,6 @@ namespace HeadsetInterface
 			public Contact()
 			{
 			}
-            /// <summary><placeholder>Email.</placeholder></summary>
             //! Email address.
             public string Email
             {
@@ -78,7 +77,6 @@ namespace HeadsetInterface
                 set { this.email = value; }
             }
 
-            /// <summary><placeholder>FriendlyName.</placeholder></summary>
             //! Contact's friendly name.
             public string FriendlyName
             {
@@ -86,7 +84,6 @@ namespace HeadsetInterface
                 set { this.friendlyName = value; }
             }
 
-            /// <summary><placeholder>HomePhone.</placeholder></summary>
             //! Home phone number.
             public string HomePhone
             {
@@ -94,7 +91,6 @@ namespace HeadsetInterface
                 set { this.homePhone = value; }
             }
 
-            /// <summary><placeholder>Id.</placeholder></summary>
             //! Id.
             public int Id
             {
@@ -102,7 +98,6 @@ namespace HeadsetInterface
                 set { this.id = value; }
             }
 
-            /// <summary><placeholder>MobilePhone.</placeholder></summary>
             //! Mobile phone number.
             public string MobilePhone
             {
@@ -110,7 +105,6 @@ namespace HeadsetInterface
                 set { this.mobilePhone = value; }
             }
 
-            /// <summary><placeholder>Name.</placeholder></summary>
             //! Contact's full name.
             public string Name
             {
@@ -118,7 +112,6 @@ namespace HeadsetInterface
                 set { this.name = value; }
             }
 
-            /// <summary><placeholder>Phone.</placeholder></summary>
             //! Phone number.
             public string Phone
             {
@@ -126,7 +119,6 @@ namespace HeadsetInterface
                 set { this.phone = value; }
             }
 
-            /// <summary><placeholder>SipUri.</placeholder></summary>
             //! Sip Uri.
             public string SipUri
             {
@@ -134,7 +126,6 @@ namespace HeadsetInterface
                 set { this.sipUri = value; }
             }
 
-            /// <summary><placeholder>WorkPhone.</placeholder></summary>
             //! Work phone number.
             public string WorkPhone
             {
