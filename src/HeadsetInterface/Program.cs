@@ -144,7 +144,7 @@ namespace HeadsetInterface
         /// </summary>
         public static readonly ILog log = LogManager.GetLogger(typeof (Program));
         /// <summary>
-        /// Public counter that no shown method reads or changes.
+        /// Public call counter; no method reads or changes it.
         /// </summary>
         public int NumberOfCalls = 0;
 
