@@ -252,17 +252,16 @@ namespace HeadsetInterface
         /// </summary>
         private void init_frcomm_ui()
         {
-            // Looks up the softphone process by name; the query is deferred and runs again on each
-            // Count and First call.
-            var q = from n in Process.GetProcessesByName("frcom") select n;
+            // Looks up the softphone processes by name, once per call.
+            var frcomProcesses = Process.GetProcessesByName("frcom");
 
             // Only an exactly single running copy is accepted; zero or several copies both take
             // the warning path, so a retry happens on the next call.
-            if (q.Count() == 1)
+            if (frcomProcesses.Count() == 1)
             {
                 // Reconnects only when the softphone's PID changes, which means it restarted, so
                 // calls made on every headset event stay cheap.
-                if (q.First().Id != last_frcomm_pid)
+                if (frcomProcesses.First().Id != last_frcomm_pid)
                 {
                     // The PID is stored only once Open succeeds, so a failed Open is retried on
                     // the next call against the same process.
@@ -270,7 +269,7 @@ namespace HeadsetInterface
                     {
                         log.Info("Init softphone UI remote control...");
                         frcomm_ui = frcomm.Open("Communicator");
-                        last_frcomm_pid = q.First().Id;
+                        last_frcomm_pid = frcomProcesses.First().Id;
                         log.Info("Softphone interface initialized");
                     }
                     catch (Exception e)
